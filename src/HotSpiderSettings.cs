@@ -40,6 +40,7 @@ namespace Spider
         public static string minIntervall = "0";
         public static string confirm = "F";
         public static string dnsTestName = "www.google.com";
+        public static string url = "https://extranet.hotel-spider.com/shared/ota/2009A/";
 
         /// <summary>
         /// Reads spider.config from the application folder, one "key=value" per line. Keys must
@@ -88,6 +89,7 @@ namespace Spider
                     case "min": minIntervall = payload[1]; break;
                     case "confirm": confirm = payload[1]; break;
                     case "DNSTest": dnsTestName = payload[1]; break;
+                    case "URL": url = payload[1]; break;
                 }
             }
             // The reader is closed only when every line has been read. An exception during the

@@ -65,15 +65,15 @@ namespace Spider
         }
 
         /// <summary>
-        /// Checks the second-to-last log line rather than the last one. The file must have at least
-        /// two lines, or the index is -1 and this throws. The Length &gt; 2 check does not protect
-        /// column indexes above 2.
+        /// Checks the second-to-last log line rather than the last one. A file of fewer than two
+        /// lines answers false. The Length &gt; 2 check does not protect column indexes above 2.
         /// </summary>
         public static bool isLogStatus(string status, byte statusColumn, string message, byte messageColumn, string logFile)
         {
             if (File.Exists(logFile))
             {
                 string[] logFileString = File.ReadAllLines(logFile);
+                if (logFileString.Length < 2) return false;
                 string prevLine = logFileString[logFileString.Length - 2];
                 if (prevLine.Contains(","))
                 {
@@ -1612,7 +1612,7 @@ namespace Spider
         {
             string path = getPath(HotSpiderSettings.localPath, "LOG");
             string xmlRS = null;
-            xmlRS = SendRQandGetRS(SpiderRQ.Reservation(), "https://extranet.hotel-spider.com/shared/ota/2009A/OTA_HotelResNotif.php");
+            xmlRS = SendRQandGetRS(SpiderRQ.Reservation(), HotSpiderSettings.url + "OTA_HotelResNotif.php");
             WriteLog(xmlRS, "Reservierungen abfragen.");
             if (RSSuccess(xmlRS).Equals("Success") && NewReservationReceived(xmlRS))
             {

@@ -1,0 +1,86 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+
+namespace Spider.Tests
+{
+    /// <summary>
+    /// A scratch folder with its own CONFIG.FPW and LOG folder, which the settings point at, and
+    /// an optional channel on 127.0.0.1 that answers each request with the next given reply.
+    /// </summary>
+    sealed class Scratch : IDisposable
+    {
+        public readonly string Root = Path.Combine(Path.GetTempPath(), "spider-" + Guid.NewGuid().ToString("N")) + "/";
+        public readonly List<string> Requests = new List<string>();
+        private HttpListener listener;
+
+        public string LogDir { get { return Root + "ifc/internet/spider/"; } }
+        public string LogFile { get { return LogDir + "spider.Log"; } }
+
+        public Scratch()
+        {
+            Directory.CreateDirectory(LogDir);
+            File.WriteAllText(Root + "CONFIG.FPW", "Default=" + Root.TrimEnd('/') + "\n");
+            HotSpiderSettings.localPath = Root;
+            HotSpiderSettings.ifcPath = LogDir;
+            HotSpiderSettings.dnsTestName = "localhost";
+            HotSpiderSettings.url = "http://127.0.0.1:" + FreePort() + "/";
+        }
+
+        /// <summary>
+        /// Answers the n-th request with replies[n], the last reply repeating. Each request is
+        /// kept as its path, a line break and its body.
+        /// </summary>
+        public void Serve(params string[] replies)
+        {
+            listener = new HttpListener();
+            listener.Prefixes.Add(HotSpiderSettings.url);
+            listener.Start();
+            new Thread(() =>
+            {
+                try
+                {
+                    while (true)
+                    {
+                        HttpListenerContext ctx = listener.GetContext();
+                        string body = new StreamReader(ctx.Request.InputStream).ReadToEnd();
+                        string reply;
+                        lock (Requests)
+                        {
+                            Requests.Add(ctx.Request.Url.AbsolutePath + "\n" + body);
+                            reply = replies[Math.Min(Requests.Count, replies.Length) - 1];
+                        }
+                        byte[] bytes = Encoding.UTF8.GetBytes("<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n" + reply);
+                        ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                        ctx.Response.Close();
+                    }
+                }
+                catch (Exception) { }
+            }) { IsBackground = true }.Start();
+        }
+
+        public string[] LogLines()
+        {
+            return File.ReadAllLines(LogFile);
+        }
+
+        private static int FreePort()
+        {
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
+        }
+
+        public void Dispose()
+        {
+            if (listener != null) listener.Close();
+            Directory.Delete(Root, true);
+        }
+    }
+}
