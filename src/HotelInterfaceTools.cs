@@ -143,8 +143,8 @@ namespace Spider
         }
 
         /// <summary>
-        /// True if any HotelReservations element is present, even an empty one. An empty element
-        /// still leads to an empty flattening, and GenerateCsvFromXml would then fail on First().
+        /// True if a HotelReservation element is present. An empty HotelReservations element
+        /// answers false, since an empty flattening would make GenerateCsvFromXml fail on First().
         /// </summary>
         public static bool NewReservationReceived(string xmlString)
         {
@@ -157,7 +157,7 @@ namespace Spider
                     {
                         while (reader.Read())
                         {
-                            if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("HotelReservations"))
+                            if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("HotelReservation"))
                             {
                                 nrr = true;
                             }

@@ -9,7 +9,6 @@ namespace Spider.Tests
 {
     public class CycleTests : IDisposable
     {
-        private const string NothingNew = "<OTA_ResRetrieveRS TimeStamp=\"2026-12-01T10:00:00\"><Success/></OTA_ResRetrieveRS>";
         private readonly Scratch scratch = new Scratch();
 
         public void Dispose() { scratch.Dispose(); }
@@ -18,7 +17,7 @@ namespace Spider.Tests
         public void CyclePostsTheReadRequestToTheConfiguredChannelAndLogsTheReply()
         {
             HotSpiderSettings.requestorID = "cycle-requestor";
-            scratch.Serve(NothingNew);
+            scratch.Serve(Scratch.Reservations());
 
             MainForm.RunCycle();
 
@@ -30,7 +29,7 @@ namespace Spider.Tests
         [Fact]
         public void RepeatedPollsWithNothingNewLeaveOneLogLine()
         {
-            scratch.Serve(NothingNew);
+            scratch.Serve(Scratch.Reservations());
 
             for (int i = 0; i < 3; i++) MainForm.RunCycle();
 

@@ -63,6 +63,19 @@ namespace Spider.Tests
             }) { IsBackground = true }.Start();
         }
 
+        /// <summary>
+        /// The channel's reply holding the given reservations of stubs/data/reservations.
+        /// </summary>
+        public static string Reservations(params string[] names)
+        {
+            string reservations = "";
+            foreach (string name in names)
+            {
+                reservations += File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs/data/reservations/" + name + ".xml"));
+            }
+            return "<OTA_ResRetrieveRS TimeStamp=\"2026-12-01T10:00:00\" Version=\"1.000\"><Success/><HotelReservations>" + reservations + "</HotelReservations></OTA_ResRetrieveRS>";
+        }
+
         public string[] LogLines()
         {
             return File.ReadAllLines(LogFile);

@@ -1,0 +1,56 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using Xunit;
+
+namespace Spider.Tests
+{
+    public class ReservationTests : IDisposable
+    {
+        private readonly Scratch scratch = new Scratch();
+
+        public void Dispose() { scratch.Dispose(); }
+
+        private string MonthlyLog()
+        {
+            return scratch.LogDir + "log/Reservations_" + DateTime.Now.Year + "/Reservations_" + DateTime.Now.Year + "-" + DateTime.Now.Month + ".csv";
+        }
+
+        [Fact]
+        public void TwoReservationsReachTheCsvTheXmlAndTheMonthlyLogAndAnEmptyPollAddsNothing()
+        {
+            scratch.Serve(Scratch.Reservations("R-1001", "R-1002"), Scratch.Reservations());
+
+            HotelInterfaceTools.ReceiveReservations();
+
+            string[] csv = File.ReadAllLines(scratch.LogDir + "reserv_S.csv");
+            Assert.Equal(3, csv.Length);
+            Assert.StartsWith("ReceivedR,StatusR,I_IndxZ,I_StatZ,I_ID_Z,I_TypZ,I_DscrZ,I_I_vZ,", csv[0]);
+            Assert.StartsWith("2026-12-01T10:00:00,Book,1,Book,DZ,Doppelzimmer,Doppelzimmer mit Balkon,2027-01-10,", csv[1]);
+            Assert.Contains(",Jonas,Beispiel,+49 89 7654321,jonas.beispiel@example.com,Lindenweg 7,München,80331,Deutschland,", csv[2]);
+            Assert.Contains(",R-1002", csv[2]);
+            XElement[] tables = XDocument.Load(scratch.LogDir + "Reservations.xml").Root.Elements("Table").ToArray();
+            Assert.Equal(new[] { "Anreise gegen 18 Uhr", "Spätanreise nach 22 Uhr" }, tables.Select(t => (string)t.Element("CommentR")));
+            Assert.Equal(csv, File.ReadAllLines(MonthlyLog()));
+
+            HotelInterfaceTools.ReceiveReservations();
+
+            Assert.Equal(csv, File.ReadAllLines(scratch.LogDir + "reserv_S.csv"));
+            Assert.Equal(3, File.ReadAllLines(MonthlyLog()).Length);
+            Assert.EndsWith(", Success, Reservierungen abfragen.", scratch.LogLines().Last());
+        }
+
+        [Fact]
+        public void AnErrorReplyIsLoggedAndWritesNoReservation()
+        {
+            scratch.Serve("<OTA_ResRetrieveRS><Errors><Error Type=\"4\">Anmeldung abgelehnt</Error></Errors></OTA_ResRetrieveRS>");
+
+            HotelInterfaceTools.ReceiveReservations();
+
+            Assert.EndsWith(", Error, Reservierungen abfragen., Anmeldung abgelehnt", Assert.Single(scratch.LogLines()));
+            Assert.False(File.Exists(scratch.LogDir + "reserv_S.csv"));
+            Assert.False(File.Exists(scratch.LogDir + "Reservations.xml"));
+        }
+    }
+}
