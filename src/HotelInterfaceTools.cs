@@ -239,6 +239,8 @@ namespace Spider
                 // decides on that partial text.
                 HotelInterfaceTools.WriteLog("RuntimeError: " + err);
             }
+            // Frees the connection for the next request of the cycle.
+            response.Close();
             return xmlString.ToString();
         }
 
@@ -1605,6 +1607,50 @@ namespace Spider
                         sw.WriteLine(line);
                     }
                 }
+        }
+
+        // Verfügbarkeiten senden
+        public static void SendInventories()
+        {
+            string inventories = HotSpiderSettings.ifcPath + "Inventories.xml";
+            if (HotSpiderSettings.updates.Equals("T") && File.Exists(inventories))
+            {
+                // The hotel system writes an XML declaration first, which cannot stand inside the
+                // request. The file is deleted once sent, so a later cycle sends only what the
+                // hotel system writes next.
+                prepaireXMLforString(inventories);
+                string xmlRS = SendRQandGetRS(SpiderRQ.HotelInvCountNotifRQString(inventories), HotSpiderSettings.url + "OTA_HotelInvCountNotif.php");
+                WriteLog(xmlRS, "Verfügbarkeiten senden.");
+                System.IO.File.Delete(inventories);
+            }
+        }
+
+        // Zimmer abfragen
+        public static void ReceiveRooms()
+        {
+            if (HotSpiderSettings.rates.Equals("T"))
+            {
+                string xmlRS = SendRQandGetRS(SpiderRQ.Rooms(), HotSpiderSettings.url + "OTA_HotelDescriptiveInfo.php");
+                WriteLog(xmlRS, "Zimmer abfragen.");
+                if (RSSuccess(xmlRS).Equals("Success"))
+                {
+                    System.IO.File.WriteAllText(HotSpiderSettings.ifcPath + "ZimmerInfo.xml", ParseRoomsXML(MakeXmlValid(xmlRS)));
+                }
+            }
+        }
+
+        // Preispläne abfragen
+        public static void ReceiveRatePlans()
+        {
+            if (HotSpiderSettings.rates.Equals("T"))
+            {
+                string xmlRS = SendRQandGetRS(SpiderRQ.RatePlans(), HotSpiderSettings.url + "OTA_HotelRatePlan.php");
+                WriteLog(xmlRS, "Preispläne abfragen.");
+                if (RSSuccess(xmlRS).Equals("Success"))
+                {
+                    System.IO.File.WriteAllText(HotSpiderSettings.ifcPath + "RatePlans.xml", ParseRatePlanXML(MakeXmlValid(xmlRS)));
+                }
+            }
         }
 
         // Reservierungen empfangen

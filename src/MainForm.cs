@@ -42,6 +42,9 @@ namespace Spider
             try
             {
                 HotelInterfaceTools.CheckLogFile("spider");
+                HotelInterfaceTools.SendInventories();
+                HotelInterfaceTools.ReceiveRooms();
+                HotelInterfaceTools.ReceiveRatePlans();
                 HotelInterfaceTools.ReceiveReservations();
                 // Polls with no new reservation leave one log line rather than one a poll.
                 string logFile = HotelInterfaceTools.getPath(HotSpiderSettings.localPath, "LOG") + "spider.Log";

@@ -1,7 +1,7 @@
 #!/usr/bin/env bash
 # Starts the program here against the stand-in OTA server (stubs/ota_server.py): builds it into a
-# scratch folder, copies the sample data (stubs/data) there, writes CONFIG.FPW and spider.config,
-# and runs Spider.exe under Mono. The stand-in stops when the program ends.
+# scratch folder, copies the sample data (stubs/data, stubs/Inventories.xml) there, writes
+# CONFIG.FPW and spider.config, and runs Spider.exe under Mono. The stand-in stops when the program ends.
 # Usage: stubs/start.sh [SCRATCH_FOLDER]
 set -euo pipefail
 repo=$(cd "$(dirname "$0")/.." && pwd)
@@ -17,6 +17,7 @@ dotnet build "$repo/src" -o "$scratch/bin" -nologo -v q
 cp -r "$repo/stubs/data" "$scratch/channel"
 mkdir -p "$scratch/ifc/internet/spider" "$scratch/interface"
 printf 'Default=%s\n' "$scratch" > "$scratch/CONFIG.FPW"
+cp "$repo/stubs/Inventories.xml" "$scratch/interface/"
 sed -e "s|^onStart=.*|onStart=T|" \
     -e "s|^localPath=.*|localPath=$scratch/|" \
     -e "s|^ifcPath=.*|ifcPath=$scratch/interface/|" \
@@ -24,6 +25,8 @@ sed -e "s|^onStart=.*|onStart=T|" \
     -e "s|^messagePassword=.*|messagePassword=$password|" \
     -e "s|^hotelCode=.*|hotelCode=$hotel|" \
     -e "s|^min=.*|min=1|" \
+    -e "s|^Updates=.*|Updates=T|" \
+    -e "s|^Rates=.*|Rates=T|" \
     -e "s|^DNSTest=.*|DNSTest=localhost|" \
     -e "s|^URL=.*|URL=http://127.0.0.1:$port/|" \
     "$repo/src/spider.config" > "$scratch/bin/spider.config"

@@ -16,7 +16,8 @@ namespace Spider.Tests
     {
         public readonly string Root = Path.Combine(Path.GetTempPath(), "spider-" + Guid.NewGuid().ToString("N")) + "/";
         public readonly List<string> Requests = new List<string>();
-        private HttpListener listener;
+        private readonly int port = FreePort();
+        private TcpListener listener;
 
         public string LogDir { get { return Root + "ifc/internet/spider/"; } }
         public string LogFile { get { return LogDir + "spider.Log"; } }
@@ -28,17 +29,19 @@ namespace Spider.Tests
             HotSpiderSettings.localPath = Root;
             HotSpiderSettings.ifcPath = LogDir;
             HotSpiderSettings.dnsTestName = "localhost";
-            HotSpiderSettings.url = "http://127.0.0.1:" + FreePort() + "/";
+            HotSpiderSettings.updates = "F";
+            HotSpiderSettings.rates = "F";
+            HotSpiderSettings.url = "http://127.0.0.1:" + port + "/";
         }
 
         /// <summary>
-        /// Answers the n-th request with replies[n], the last reply repeating. Each request is
-        /// kept as its path, a line break and its body.
+        /// Answers the n-th request with replies[n], the last reply repeating, as an HTTP/1.0
+        /// server that closes each connection. Each request is kept as its path, a line break and
+        /// its body.
         /// </summary>
         public void Serve(params string[] replies)
         {
-            listener = new HttpListener();
-            listener.Prefixes.Add(HotSpiderSettings.url);
+            listener = new TcpListener(IPAddress.Loopback, port);
             listener.Start();
             new Thread(() =>
             {
@@ -46,17 +49,29 @@ namespace Spider.Tests
                 {
                     while (true)
                     {
-                        HttpListenerContext ctx = listener.GetContext();
-                        string body = new StreamReader(ctx.Request.InputStream).ReadToEnd();
-                        string reply;
-                        lock (Requests)
+                        using (TcpClient client = listener.AcceptTcpClient())
+                        using (NetworkStream stream = client.GetStream())
                         {
-                            Requests.Add(ctx.Request.Url.AbsolutePath + "\n" + body);
-                            reply = replies[Math.Min(Requests.Count, replies.Length) - 1];
+                            var reader = new StreamReader(stream, Encoding.UTF8);
+                            string path = reader.ReadLine().Split(' ')[1];
+                            int length = 0;
+                            for (string header; (header = reader.ReadLine()) != ""; )
+                            {
+                                if (header.StartsWith("Content-Length:")) length = int.Parse(header.Substring(15));
+                            }
+                            char[] body = new char[length];
+                            for (int read = 0; read < length; ) read += reader.Read(body, read, length - read);
+                            string reply;
+                            lock (Requests)
+                            {
+                                Requests.Add(path + "\n" + new string(body));
+                                reply = replies[Math.Min(Requests.Count, replies.Length) - 1];
+                            }
+                            byte[] bytes = Encoding.UTF8.GetBytes("<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n" + reply);
+                            byte[] head = Encoding.ASCII.GetBytes("HTTP/1.0 200 OK\r\nContent-Length: " + bytes.Length + "\r\n\r\n");
+                            stream.Write(head, 0, head.Length);
+                            stream.Write(bytes, 0, bytes.Length);
                         }
-                        byte[] bytes = Encoding.UTF8.GetBytes("<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n" + reply);
-                        ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                        ctx.Response.Close();
                     }
                 }
                 catch (Exception) { }
@@ -71,9 +86,17 @@ namespace Spider.Tests
             string reservations = "";
             foreach (string name in names)
             {
-                reservations += File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs/data/reservations/" + name + ".xml"));
+                reservations += Sample("data/reservations/" + name + ".xml");
             }
             return "<OTA_ResRetrieveRS TimeStamp=\"2026-12-01T10:00:00\" Version=\"1.000\"><Success/><HotelReservations>" + reservations + "</HotelReservations></OTA_ResRetrieveRS>";
+        }
+
+        /// <summary>
+        /// A file of stubs/, the stand-in's sample data.
+        /// </summary>
+        public static string Sample(string name)
+        {
+            return File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs/" + name));
         }
 
         public string[] LogLines()
@@ -92,7 +115,7 @@ namespace Spider.Tests
 
         public void Dispose()
         {
-            if (listener != null) listener.Close();
+            if (listener != null) listener.Stop();
             Directory.Delete(Root, true);
         }
     }
