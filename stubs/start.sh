@@ -1,7 +1,8 @@
 #!/usr/bin/env bash
 # Starts the program here against the stand-in OTA server (stubs/ota_server.py): builds it into a
-# scratch folder, copies the sample data (stubs/data, stubs/Inventories.xml) there, writes
-# CONFIG.FPW and spider.config, and runs Spider.exe under Mono. The stand-in stops when the program ends.
+# scratch folder, copies the sample data (stubs/data, stubs/Inventories.xml) and the ResCon.exe
+# stand-in there, writes CONFIG.FPW and spider.config, and runs Spider.exe under Mono. The
+# stand-in server stops when the program ends.
 # Usage: stubs/start.sh [SCRATCH_FOLDER]
 set -euo pipefail
 repo=$(cd "$(dirname "$0")/.." && pwd)
@@ -18,6 +19,7 @@ cp -r "$repo/stubs/data" "$scratch/channel"
 mkdir -p "$scratch/ifc/internet/spider" "$scratch/interface"
 printf 'Default=%s\n' "$scratch" > "$scratch/CONFIG.FPW"
 cp "$repo/stubs/Inventories.xml" "$scratch/interface/"
+cp "$repo/stubs/ResCon.exe" "$scratch/bin/"
 sed -e "s|^onStart=.*|onStart=T|" \
     -e "s|^localPath=.*|localPath=$scratch/|" \
     -e "s|^ifcPath=.*|ifcPath=$scratch/interface/|" \
@@ -27,6 +29,10 @@ sed -e "s|^onStart=.*|onStart=T|" \
     -e "s|^min=.*|min=1|" \
     -e "s|^Updates=.*|Updates=T|" \
     -e "s|^Rates=.*|Rates=T|" \
+    -e "s|^OleDb=.*|OleDb=T|" \
+    -e "s|^Reservations=.*|Reservations=T|" \
+    -e "s|^Visual Foxpro=.*|Visual Foxpro=T|" \
+    -e "s|^confirm=.*|confirm=T|" \
     -e "s|^DNSTest=.*|DNSTest=localhost|" \
     -e "s|^URL=.*|URL=http://127.0.0.1:$port/|" \
     "$repo/src/spider.config" > "$scratch/bin/spider.config"

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Xml.Linq;
 using Xunit;
 
@@ -39,6 +40,43 @@ namespace Spider.Tests
             Assert.Equal(csv, File.ReadAllLines(scratch.LogDir + "reserv_S.csv"));
             Assert.Equal(3, File.ReadAllLines(MonthlyLog()).Length);
             Assert.EndsWith(", Success, Reservierungen abfragen.", scratch.LogLines().Last());
+        }
+
+        /// <summary>
+        /// The field names of a dBASE file and its records, each value without its padding.
+        /// </summary>
+        private static string[][] ReadDbf(string file, out string[] fields)
+        {
+            byte[] dbf = File.ReadAllBytes(file);
+            int headerLength = BitConverter.ToUInt16(dbf, 8);
+            int recordLength = BitConverter.ToUInt16(dbf, 10);
+            int[] at = Enumerable.Range(0, (headerLength - 33) / 32).Select(i => 32 + 32 * i).ToArray();
+            fields = at.Select(a => Encoding.ASCII.GetString(dbf, a, 11).TrimEnd('\0')).ToArray();
+            return Enumerable.Range(0, BitConverter.ToInt32(dbf, 4)).Select(r =>
+            {
+                int offset = headerLength + r * recordLength + 1;
+                return at.Select(a => { offset += dbf[a + 16]; return Encoding.GetEncoding("iso-8859-1").GetString(dbf, offset - dbf[a + 16], dbf[a + 16]).TrimEnd(); }).ToArray();
+            }).ToArray();
+        }
+
+        [Fact]
+        public void NewReservationsBecomeRecordsOfTheDbfWithTheCsvHeaderAsFields()
+        {
+            HotSpiderSettings.oleDb = "T";
+            HotSpiderSettings.reservations = "T";
+            scratch.Serve(Scratch.Reservations("R-1001"), Scratch.Reservations("R-1002"));
+
+            HotelInterfaceTools.ReceiveReservations();
+            HotelInterfaceTools.ReceiveReservations();
+
+            string[] csv = File.ReadAllLines(scratch.LogDir + "reserv_S.csv");
+            string[] fields;
+            string[][] records = ReadDbf(scratch.LogDir + "reserv_S.dbf", out fields);
+            Assert.Equal(csv[0].Split(','), fields);
+            Assert.Equal(2, records.Length);
+            Assert.Equal(csv[1].Split(',').Take(fields.Length), records[0]);
+            Assert.Equal(csv[2].Split(',').Take(fields.Length), records[1]);
+            Assert.Contains("München", records[1]);
         }
 
         [Fact]

@@ -31,6 +31,8 @@ namespace Spider.Tests
             HotSpiderSettings.dnsTestName = "localhost";
             HotSpiderSettings.updates = "F";
             HotSpiderSettings.rates = "F";
+            HotSpiderSettings.oleDb = "F";
+            HotSpiderSettings.reservations = "F";
             HotSpiderSettings.url = "http://127.0.0.1:" + port + "/";
         }
 
