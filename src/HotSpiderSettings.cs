@@ -55,9 +55,9 @@ namespace Spider
 
             while ((buf = rdr.ReadLine()) != null)
             {
-                // Only the text between the first and second '=' is used, so "messagePassword=a=b"
-                // yields "a". A matching key with no '=' makes payload[1] throw.
-                payload = buf.Split('=');
+                // All that follows the first '=' is the value, so "messagePassword=a=b" yields
+                // "a=b". A matching key with no '=' makes payload[1] throw.
+                payload = buf.Split(new[] { '=' }, 2);
 
                 switch (payload[0])
                 {

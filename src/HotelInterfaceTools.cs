@@ -325,8 +325,7 @@ namespace Spider
                 string connection = "";
 
                 // dBaseIV takes precedence when both settings are "T". If neither is, shutdown is
-                // requested, but the code still goes on with an empty connection string, and Open
-                // then throws, which is not an OleDbException.
+                // requested and nothing is written.
                 if (HotSpiderSettings.dBaseIV.Equals("T"))
                 {
                     connection = "Provider=" + HotSpiderSettings.provider + ";Data Source=" + path + ";Extended Properties=" + HotSpiderSettings.extProperties;
@@ -340,6 +339,7 @@ namespace Spider
                     WriteLog("Wählen sie in der Datei spider.config einen Datenbanktreiber aus (=T).");
                     MessageBox.Show("Bitte wenden sie sich an den Support.", "Hotel-Spider - Fehlermeldung!");
                     CloseApplication();
+                    return;
                 }
                 using (System.Data.OleDb.OleDbConnection conn = new OleDbConnection(connection))
                 using (System.Data.OleDb.OleDbCommand insertData = conn.CreateCommand())
@@ -368,7 +368,7 @@ namespace Spider
                     }
                     catch (OleDbException errOLEDBIns)
                     {
-                        MessageBox.Show("Fehler beim Schreiben in die rates_S.dbf Datei: " + errOLEDBIns, "Hotel-Spider");
+                        MessageBox.Show("Fehler beim Schreiben in die " + fileName + ".dbf Datei: " + errOLEDBIns, "Hotel-Spider");
                     }
                     finally
                     {
@@ -417,6 +417,7 @@ namespace Spider
                 WriteLog("Wählen sie in der Datei spider.config einen Datenbanktreiber aus (=T).");
                 MessageBox.Show("Bitte wenden sie sich an den Support.", "Hotel-Spider - Fehlermeldung!");
                 CloseApplication();
+                return;
             }
             using (System.Data.OleDb.OleDbConnection conn = new OleDbConnection(connection))
             using (System.Data.OleDb.OleDbCommand insertStructure = conn.CreateCommand())
@@ -1577,22 +1578,18 @@ namespace Spider
                     foreach (List<string> values in Rows)
                     {
                         string line = string.Empty;
-                        foreach (string value in values)
+                        for (int k = 0; k < values.Count; k++)
                         {
+                            string value = values[k];
                             line += value;
-                            // The trailing delimiter is decided by comparing the value with the
-                            // header names. A value equal to the last column name, or a header
-                            // itself, loses its delimiter. Values not found among the headers
-                            // return -1 and always get one.
-                            if (allColumns.IndexOf(value) < allColumns.Count - 1)
+                            // Every value but the last of its row gets a trailing delimiter, and
+                            // in tab mode the padding of its own column.
+                            if (k < values.Count - 1)
                             {
                                 if (isTabDelimited)
                                 {
                                     int quotient = Math.DivRem(value.Length, 8, out i);
-                                    // values.IndexOf finds the first equal value. Duplicate values
-                                    // in a row therefore all use the width of the first one's
-                                    // column.
-                                    int how = columeLength[values.IndexOf(value)] - quotient + 1;
+                                    int how = columeLength[k] - quotient + 1;
                                     for (int ij = 0; ij < how; ij++)
                                     {
                                         line += delimiter;
@@ -1682,9 +1679,7 @@ namespace Spider
                 {
                     wFile2.WriteLine(textToWrite);
                 }
-                // This deletes under the LOG path, but reserv_B.csv was written under ifcPath.
-                // That copy is left in place unless the two paths are the same.
-                System.IO.File.Delete(path + "reserv_B.csv");
+                System.IO.File.Delete(HotSpiderSettings.ifcPath + "reserv_B.csv");
                 }
                 else
                 {
@@ -1697,7 +1692,7 @@ namespace Spider
                 WriteDataLog(textToWrite, "Reservations");
                 WriteLog("Es sind folgende Reservierungen eingetroffen:" + Environment.NewLine + textToWrite); 
                 WriteLog("Eingetroffene Reservierungen wurden bearbeitet.");
-                    System.IO.File.Delete(path + "reserv_B.csv");
+                    System.IO.File.Delete(HotSpiderSettings.ifcPath + "reserv_B.csv");
                 } 
                 DataSet newReservations = new DataSet();
                 // The DataSet reads the same flattened XML, so its first table's columns follow

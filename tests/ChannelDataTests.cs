@@ -27,13 +27,13 @@ namespace Spider.Tests
 
             HotelInterfaceTools.ReceiveRooms();
 
-            Assert.False(File.Exists(scratch.LogDir + "ZimmerInfo.xml"));
+            Assert.False(File.Exists(scratch.IfcDir + "ZimmerInfo.xml"));
             Assert.EndsWith(", Error, Zimmer abfragen., Unbekannter HotelCode", Assert.Single(scratch.LogLines()));
 
             HotelInterfaceTools.ReceiveRooms();
 
             Assert.StartsWith("/OTA_HotelDescriptiveInfo.php\n<OTA_HotelDescriptiveInfoRQ ", scratch.Requests[1]);
-            XElement[] rooms = Tables(scratch.LogDir + "ZimmerInfo.xml");
+            XElement[] rooms = Tables(scratch.IfcDir + "ZimmerInfo.xml");
             Assert.Equal(2, rooms.Length);
             Assert.Equal(new[] { "DZ", "2", "1", "3", "Doppelzimmer", "10", "Doppelzimmer mit Balkon", "2" },
                 new[] { "ZimmerID", "Max_Erwachsene", "Max_Kinder", "Maximalbelegung", "Zimmertyp", "Anzahl", "Beschreibung", "Standardbelegung" }.Select(n => (string)rooms[0].Element(n)));
@@ -51,7 +51,7 @@ namespace Spider.Tests
             MainForm.RunCycle();
 
             Assert.Equal(new[] { "/OTA_HotelDescriptiveInfo.php", "/OTA_HotelRatePlan.php", "/OTA_HotelResNotif.php" }, scratch.Requests.Select(r => r.Split('\n')[0]));
-            XElement[] plans = Tables(scratch.LogDir + "RatePlans.xml");
+            XElement[] plans = Tables(scratch.IfcDir + "RatePlans.xml");
             Assert.Equal(new[] { "DZ", "EZ" }, plans.Select(t => (string)t.Element("ZimmerID")));
             Assert.Equal(new[] { "true", "UEF", "2027-01-01", "2027-12-31", "EUR", "Hauptsaison", "Übernachtung mit Frühstück", "ROOM", "Einzelzimmer zum Garten" },
                 new[] { "Ist_Zimmer", "PreisplanID", "von", "bis", "Waehrung", "Preisschichtbeschreibung", "Preisbeschreibung", "Typ", "Zimmerbeschreibung" }.Select(n => (string)plans[1].Element(n)));
@@ -61,7 +61,7 @@ namespace Spider.Tests
         public void TheCycleSendsTheInventoryWithoutItsDeclarationAndDeletesIt()
         {
             HotSpiderSettings.updates = "T";
-            File.WriteAllText(scratch.LogDir + "Inventories.xml", Scratch.Sample("Inventories.xml"));
+            File.WriteAllText(scratch.IfcDir + "Inventories.xml", Scratch.Sample("Inventories.xml"));
             scratch.Serve("<OTA_HotelInvCountNotifRS><Success/></OTA_HotelInvCountNotifRS>", Scratch.Reservations());
 
             MainForm.RunCycle();
@@ -71,7 +71,7 @@ namespace Spider.Tests
             Assert.Contains("<Inventories HotelCode=\"\" HotelName=\"\">\r\n    <Inventory>", request);
             Assert.Equal(2, request.Split(new[] { "InvTypeCode=" }, StringSplitOptions.None).Length - 1);
             Assert.DoesNotContain("<?xml", request);
-            Assert.False(File.Exists(scratch.LogDir + "Inventories.xml"));
+            Assert.False(File.Exists(scratch.IfcDir + "Inventories.xml"));
             Assert.Contains(scratch.LogLines(), l => l.EndsWith(", Success, Verfügbarkeiten senden."));
         }
     }

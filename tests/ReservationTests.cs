@@ -27,13 +27,15 @@ namespace Spider.Tests
 
             string[] csv = File.ReadAllLines(scratch.LogDir + "reserv_S.csv");
             Assert.Equal(3, csv.Length);
+            Assert.All(csv, line => Assert.Equal(217, line.Split(',').Length));
             Assert.StartsWith("ReceivedR,StatusR,I_IndxZ,I_StatZ,I_ID_Z,I_TypZ,I_DscrZ,I_I_vZ,", csv[0]);
             Assert.StartsWith("2026-12-01T10:00:00,Book,1,Book,DZ,Doppelzimmer,Doppelzimmer mit Balkon,2027-01-10,", csv[1]);
             Assert.Contains(",Jonas,Beispiel,+49 89 7654321,jonas.beispiel@example.com,Lindenweg 7,München,80331,Deutschland,", csv[2]);
             Assert.Contains(",R-1002", csv[2]);
-            XElement[] tables = XDocument.Load(scratch.LogDir + "Reservations.xml").Root.Elements("Table").ToArray();
+            XElement[] tables = XDocument.Load(scratch.IfcDir + "Reservations.xml").Root.Elements("Table").ToArray();
             Assert.Equal(new[] { "Anreise gegen 18 Uhr", "Spätanreise nach 22 Uhr" }, tables.Select(t => (string)t.Element("CommentR")));
             Assert.Equal(csv, File.ReadAllLines(MonthlyLog()));
+            Assert.False(File.Exists(scratch.IfcDir + "reserv_B.csv"));
 
             HotelInterfaceTools.ReceiveReservations();
 
@@ -74,9 +76,24 @@ namespace Spider.Tests
             string[][] records = ReadDbf(scratch.LogDir + "reserv_S.dbf", out fields);
             Assert.Equal(csv[0].Split(','), fields);
             Assert.Equal(2, records.Length);
-            Assert.Equal(csv[1].Split(',').Take(fields.Length), records[0]);
-            Assert.Equal(csv[2].Split(',').Take(fields.Length), records[1]);
+            Assert.Equal(csv[1].Split(','), records[0]);
+            Assert.Equal(csv[2].Split(','), records[1]);
             Assert.Contains("München", records[1]);
+            Assert.False(File.Exists(scratch.IfcDir + "reserv_B.csv"));
+        }
+
+        [Fact]
+        public void EachCsvValueButTheLastOfItsRowGetsTheDelimiterAndItsOwnColumnsPadding()
+        {
+            string xml = "<SpiderData><Table><A>C</A><B>x</B><C>z</C></Table><Table><A>x</A><B>x</B><C>z</C></Table>"
+                + "<Table><A>y</A><B>twenty characters ok</B><C>z</C></Table></SpiderData>";
+            string csv = scratch.Root + "out.csv";
+
+            HotelInterfaceTools.GenerateCsvFromXml(xml, csv, false);
+            Assert.Equal(new[] { "A,B,C", "C,x,z", "x,x,z", "y,twenty characters ok,z" }, File.ReadAllLines(csv));
+
+            HotelInterfaceTools.GenerateCsvFromXml(xml, csv, true);
+            Assert.Equal(new[] { "A\tB\t\t\tC", "C\tx\t\t\tz", "x\tx\t\t\tz", "y\ttwenty characters ok\tz" }, File.ReadAllLines(csv));
         }
 
         [Fact]
@@ -88,7 +105,7 @@ namespace Spider.Tests
 
             Assert.EndsWith(", Error, Reservierungen abfragen., Anmeldung abgelehnt", Assert.Single(scratch.LogLines()));
             Assert.False(File.Exists(scratch.LogDir + "reserv_S.csv"));
-            Assert.False(File.Exists(scratch.LogDir + "Reservations.xml"));
+            Assert.False(File.Exists(scratch.IfcDir + "Reservations.xml"));
         }
     }
 }

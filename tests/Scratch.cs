@@ -9,7 +9,7 @@ using System.Threading;
 namespace Spider.Tests
 {
     /// <summary>
-    /// A scratch folder with its own CONFIG.FPW and LOG folder, which the settings point at, and
+    /// A scratch folder with its own CONFIG.FPW, LOG folder and ifcPath, which the settings point at, and
     /// an optional channel on 127.0.0.1 that answers each request with the next given reply.
     /// </summary>
     sealed class Scratch : IDisposable
@@ -21,13 +21,15 @@ namespace Spider.Tests
 
         public string LogDir { get { return Root + "ifc/internet/spider/"; } }
         public string LogFile { get { return LogDir + "spider.Log"; } }
+        public string IfcDir { get { return Root + "interface/"; } }
 
         public Scratch()
         {
             Directory.CreateDirectory(LogDir);
+            Directory.CreateDirectory(IfcDir);
             File.WriteAllText(Root + "CONFIG.FPW", "Default=" + Root.TrimEnd('/') + "\n");
             HotSpiderSettings.localPath = Root;
-            HotSpiderSettings.ifcPath = LogDir;
+            HotSpiderSettings.ifcPath = IfcDir;
             HotSpiderSettings.dnsTestName = "localhost";
             HotSpiderSettings.updates = "F";
             HotSpiderSettings.rates = "F";
