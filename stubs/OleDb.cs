@@ -193,6 +193,13 @@ namespace System.Data.OleDb
                 byte[] fields = new byte[headerLength - HeaderSize];
                 file.Read(fields, 0, fields.Length);
 
+                // Each field's offset in the record and its width, by name.
+                var layout = new Dictionary<string, int[]>(StringComparer.OrdinalIgnoreCase);
+                for (int at = 0, offset = 1; fields[at] != 0x0D; offset += fields[at + 16], at += FieldSize)
+                {
+                    layout[Encoding.ASCII.GetString(fields, at, 11).TrimEnd('\0')] = new int[] { offset, fields[at + 16] };
+                }
+
                 byte[] record = Enumerable.Repeat((byte)' ', recordLength).ToArray();
                 for (int i = 0; i < columns.Length; i++)
                 {
@@ -200,21 +207,13 @@ namespace System.Data.OleDb
                     {
                         throw new OleDbException("Nur Parameter (?) werden als Werte unterstützt.");
                     }
-                    int offset = 1;
-                    int at = 0;
-                    while (at < fields.Length && fields[at] != 0x0D)
-                    {
-                        string name = Encoding.ASCII.GetString(fields, at, 11).TrimEnd('\0');
-                        if (name.Equals(columns[i].Trim(), StringComparison.OrdinalIgnoreCase)) break;
-                        offset += fields[at + 16];
-                        at += FieldSize;
-                    }
-                    if (at >= fields.Length || fields[at] == 0x0D)
+                    int[] field;
+                    if (!layout.TryGetValue(columns[i].Trim(), out field))
                     {
                         throw new OleDbException("Unbekannte Spalte: " + columns[i].Trim());
                     }
                     byte[] value = Ansi.GetBytes(Convert.ToString(Parameters.Values[i]));
-                    Array.Copy(value, 0, record, offset, Math.Min(value.Length, fields[at + 16]));
+                    Array.Copy(value, 0, record, field[0], Math.Min(value.Length, field[1]));
                 }
 
                 file.Seek(headerLength + (long)records * recordLength, SeekOrigin.Begin);
