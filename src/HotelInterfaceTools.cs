@@ -889,9 +889,11 @@ namespace Spider
                                         roomStayHL = true;
                                         break;
                                     // rS is incremented on entering each RoomStay, so the first
-                                    // stay's attributes write columns prefixed "I_".
+                                    // stay's attributes write columns prefixed "I_". roomStayHL is
+                                    // set again for each stay, since its Total clears it.
                                     case "RoomStay":
                                         rS++;
+                                        roomStayHL = true;
                                         break;
                                     // ResGlobalInfo ends the room-stay section. The same attribute
                                     // names, Start, End, Duration and AmountAfterTax, now go to
@@ -1278,7 +1280,8 @@ namespace Spider
                                                                             }
                             }
                             // When Profiles closes, the unused guest slots up to personsRes are
-                            // padded with empty columns. Example: 2 profiles and personsRes=3
+                            // padded with empty columns, in the order real guests produce
+                            // (CityName before PostalCode). Example: 2 profiles and personsRes=3
                             // means iPers goes to 3, so only slot III is padded.
                             if (reader.NodeType == XmlNodeType.EndElement)
                             {
@@ -1306,10 +1309,10 @@ namespace Spider
                                         writer.WriteStartElement(counter[i] + "_stP");
                                         writer.WriteString("");
                                         writer.WriteEndElement();
-                                        writer.WriteStartElement(counter[i] + "_ziP");
+                                        writer.WriteStartElement(counter[i] + "_ciP");
                                         writer.WriteString("");
                                         writer.WriteEndElement();
-                                        writer.WriteStartElement(counter[i] + "_ciP");
+                                        writer.WriteStartElement(counter[i] + "_ziP");
                                         writer.WriteString("");
                                         writer.WriteEndElement();
                                         writer.WriteStartElement(counter[i] + "_laP");

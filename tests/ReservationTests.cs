@@ -44,6 +44,28 @@ namespace Spider.Tests
             Assert.EndsWith(", Success, Reservierungen abfragen.", scratch.LogLines().Last());
         }
 
+        [Fact]
+        public void EachValueOfALaterRoomStayAndGuestIsUnderItsOwnColumn()
+        {
+            string twoStays = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../data/R-1003.xml"));
+            scratch.Serve(Scratch.Reservations("R-1001").Replace("</HotelReservations>", twoStays + "</HotelReservations>"));
+
+            HotelInterfaceTools.ReceiveReservations();
+
+            string[] csv = File.ReadAllLines(scratch.LogDir + "reserv_S.csv");
+            string[] header = csv[0].Split(',');
+            string[] row = csv[2].Split(',');
+            Assert.Equal(header.Length, row.Length);
+            var expected = new[]
+            {
+                "II_IndxZ=2", "II_ID_Z=EZ", "II_DscrZ=Einzelzimmer zum Hof", "II_I_vZ=2027-03-01", "II_I_DZ=255.00", "II_II_vZ=",
+                "II_GAnzZ=1", "II_OvStZ=P3N", "II_bisZ=2027-03-04", "II_vonZ=2027-03-01", "II_TAZ=255.00", "II_HotCZ=DEMO1",
+                "II_naP=David", "II_suP=Probe", "II_teP=+43 1 333444", "II_emP=david.probe@example.com",
+                "II_stP=Ringstraße 9", "II_ciP=Wien", "II_ziP=1010", "II_laP=Österreich", "III_naP=", "I_RIDTypR=14", "I_ResNumR=R-1003"
+            };
+            Assert.Equal(expected, expected.Select(e => e.Split('=')[0]).Select(h => h + "=" + row[Array.IndexOf(header, h)]));
+        }
+
         /// <summary>
         /// The field names of a dBASE file and its records, each value without its padding.
         /// </summary>
