@@ -1616,10 +1616,13 @@ namespace Spider
             if (HotSpiderSettings.updates.Equals("T") && File.Exists(inventories))
             {
                 // The hotel system writes an XML declaration first, which cannot stand inside the
-                // request. The file is deleted once sent, so a later cycle sends only what the
-                // hotel system writes next.
+                // request. The file is put back whole before the post, so a cycle that can't reach
+                // the channel leaves it for the next one, and it is deleted once sent.
+                byte[] wholeFile = File.ReadAllBytes(inventories);
                 prepaireXMLforString(inventories);
-                string xmlRS = SendRQandGetRS(SpiderRQ.HotelInvCountNotifRQString(inventories), HotSpiderSettings.url + "OTA_HotelInvCountNotif.php");
+                string xmlRQ = SpiderRQ.HotelInvCountNotifRQString(inventories);
+                File.WriteAllBytes(inventories, wholeFile);
+                string xmlRS = SendRQandGetRS(xmlRQ, HotSpiderSettings.url + "OTA_HotelInvCountNotif.php");
                 WriteLog(xmlRS, "Verfügbarkeiten senden.");
                 System.IO.File.Delete(inventories);
             }

@@ -58,10 +58,15 @@ namespace Spider.Tests
         }
 
         [Fact]
-        public void TheCycleSendsTheInventoryWithoutItsDeclarationAndDeletesIt()
+        public void AfterACycleThatCantReachTheChannelTheNextSendsTheWholeInventoryWithoutItsDeclarationAndDeletesIt()
         {
             HotSpiderSettings.updates = "T";
             File.WriteAllText(scratch.IfcDir + "Inventories.xml", Scratch.Sample("Inventories.xml"));
+
+            MainForm.RunCycle();
+
+            Assert.Equal(Scratch.Sample("Inventories.xml"), File.ReadAllText(scratch.IfcDir + "Inventories.xml"));
+            Assert.Contains("Keine Verbindung zum Channel-Server", Assert.Single(scratch.LogLines()));
             scratch.Serve("<OTA_HotelInvCountNotifRS><Success/></OTA_HotelInvCountNotifRS>", Scratch.Reservations());
 
             MainForm.RunCycle();
