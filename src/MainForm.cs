@@ -15,7 +15,7 @@ namespace Spider
 
         public MainForm()
         {
-            Text = "Hotel-Spider";
+            Text = "Spider";
             int minutes = Convert.ToInt32(HotSpiderSettings.minIntervall);
             if (minutes > 0)
             {

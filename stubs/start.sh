@@ -34,8 +34,8 @@ sed -e "s|^onStart=.*|onStart=T|" \
     -e "s|^Visual Foxpro=.*|Visual Foxpro=T|" \
     -e "s|^confirm=.*|confirm=T|" \
     -e "s|^DNSTest=.*|DNSTest=localhost|" \
-    -e "s|^URL=.*|URL=http://127.0.0.1:$port/|" \
     "$repo/src/spider.config" > "$scratch/bin/spider.config"
+echo "URL=http://127.0.0.1:$port/" >> "$scratch/bin/spider.config"
 
 python3 "$repo/stubs/ota_server.py" "$port" "$scratch/channel" "$requestor" "$password" "$hotel" &
 server=$!
