@@ -885,12 +885,9 @@ namespace Spider
                                     case "CardHolderName":
                                         anyCardHL = true;
                                         break;
-                                    case "RoomStays":
-                                        roomStayHL = true;
-                                        break;
                                     // rS is incremented on entering each RoomStay, so the first
                                     // stay's attributes write columns prefixed "I_". roomStayHL is
-                                    // set again for each stay, since its Total clears it.
+                                    // set for each stay, since its Total clears it.
                                     case "RoomStay":
                                         rS++;
                                         roomStayHL = true;
