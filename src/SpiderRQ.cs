@@ -64,7 +64,7 @@ namespace Spider
             string RQString = "<OTA_ReadRQ PrimaryLangID=\"en\" TimeStamp=\"" + HotelInterfaceTools.TimeStamp() +
                                   "\"\r\n    Target=\"Production\" Version=\"2.000\"\r\n    xmlns=\"http://www.opentravel.org/OTA/2003/05\"" +
                                   "\r\n    xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" " +
-                                  "\r\n    xsi:schemaLocation=\"http://www.opentravel.org/OTA/2003/05 OTA_HotelBookingRuleNotifRQ.xsd\">" +
+                                  "\r\n    xsi:schemaLocation=\"http://www.opentravel.org/OTA/2003/05 OTA_ReadRQ.xsd\">" +
                                   "\r\n    <POS>\r\n        <Source>\r\n            <RequestorID ID=\"" + REQUESTORID +
                                   "\" MessagePassword=\"" + MESSAGEPASSWORD + "\" ID_Context=\"" + ID_CONTEXT + "\">" +
                                   "\r\n                <CompanyName>" + COMPANYNAME + "</CompanyName>\r\n            </RequestorID>" +
@@ -131,7 +131,7 @@ namespace Spider
             string RQString = "<OTA_HotelRatePlanRQ PrimaryLangID=\"en\" TimeStamp=\"" + HotelInterfaceTools.TimeStamp() +
                                   "\"\r\n    Target=\"Production\" Version=\"1.000\"\r\n    xmlns=\"http://www.opentravel.org/OTA/2003/05\"" +
                                   "\r\n    xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" " +
-                                  "\r\n    xsi:schemaLocation=\"http://www.opentravel.org/OTA/2003/05 OTA_HotelDescriptiveInfoRQ.xsd\">" +
+                                  "\r\n    xsi:schemaLocation=\"http://www.opentravel.org/OTA/2003/05 OTA_HotelRatePlanRQ.xsd\">" +
                                   "\r\n    <POS>\r\n        <Source>\r\n            <RequestorID ID=\"" + REQUESTORID +
                                   "\" MessagePassword=\"" + MESSAGEPASSWORD + "\" ID_Context=\"" + ID_CONTEXT + "\">" +
                                   "\r\n                <CompanyName>" + COMPANYNAME + "</CompanyName>\r\n            </RequestorID>" +
