@@ -198,9 +198,8 @@ namespace Spider
 
         /// <summary>
         /// Posts the SOAP body and returns the top-level nodes of the reply, each on its own line.
-        /// ReadOuterXml moves to the next node itself, so the Read in the loop condition skips the
-        /// node right after each one, usually whitespace. Network errors are not caught here and
-        /// reach the caller.
+        /// ReadOuterXml moves to the next node itself, so the loop reads no further. Network errors
+        /// are not caught here and reach the caller.
         /// </summary>
         public static string SendRQandGetRS(string soap, string uri)
         {
@@ -215,33 +214,34 @@ namespace Spider
                 writer.Write(soap);
             }
             
-            WebResponse response = http.GetResponse();
-            Stream responseStream = response.GetResponseStream();
-
-            XmlTextReader xmlIncoming = new XmlTextReader(responseStream);
-            // A null resolver stops the reader from fetching external DTDs or entities named in
-            // the reply.
-            xmlIncoming.XmlResolver = null;
-
-            StringBuilder xmlString = new StringBuilder();
-
-            // Get Values node-by-node
-            try
+            // Disposing the response frees the connection for the next request of the cycle.
+            using (WebResponse response = http.GetResponse())
+            using (Stream responseStream = response.GetResponseStream())
+            using (XmlTextReader xmlIncoming = new XmlTextReader(responseStream))
             {
-                while (xmlIncoming.Read())
+                // A null resolver stops the reader from fetching external DTDs or entities named
+                // in the reply.
+                xmlIncoming.XmlResolver = null;
+
+                StringBuilder xmlString = new StringBuilder();
+
+                // Get Values node-by-node
+                try
                 {
-                    xmlString.AppendLine(xmlIncoming.ReadOuterXml());
+                    xmlIncoming.Read();
+                    while (!xmlIncoming.EOF)
+                    {
+                        xmlString.AppendLine(xmlIncoming.ReadOuterXml());
+                    }
                 }
+                catch (XmlException err)
+                {
+                    // On malformed XML the part read so far is still returned, and RSSuccess then
+                    // decides on that partial text.
+                    HotelInterfaceTools.WriteLog("RuntimeError: " + err);
+                }
+                return xmlString.ToString();
             }
-            catch (XmlException err)
-            {
-                // On malformed XML the part read so far is still returned, and RSSuccess then
-                // decides on that partial text.
-                HotelInterfaceTools.WriteLog("RuntimeError: " + err);
-            }
-            // Frees the connection for the next request of the cycle.
-            response.Close();
-            return xmlString.ToString();
         }
 
         /// <summary>
