@@ -303,8 +303,8 @@ namespace Spider
                     }
                     catch (XmlException errWL)
                     {
-                        // This nested WriteLog opens spider.Log while the outer writer is still
-                        // open, so the append can fail with an IOException.
+                        // spider.Log is closed first, so the nested WriteLog can open it again.
+                        wFile.Close();
                         WriteLog("Ein Problem beim Schreiben in die Log-Datei ist aufgetreten. RuntimeError: " + errWL);
                         MessageBox.Show("Ein Problem beim Schreiben in die Log-Datei ist aufgetreten. Bitte wenden sie sich an den Support.", "Hotel-Spider - Fehlermeldung!");
                         CloseApplication();
