@@ -1431,28 +1431,29 @@ namespace Spider
             // when this returns, so callers run on until the message loop exits.
             if (File.Exists(pathToConfigFPW))
             {
-                System.IO.StreamReader file = new System.IO.StreamReader(pathToConfigFPW);
-
-                while ((line = file.ReadLine()) != null)
+                using (System.IO.StreamReader file = new System.IO.StreamReader(pathToConfigFPW))
                 {
-                    // A line without '=' gives a one-element array. It is only indexed at [1]
-                    // after the key matched "Default", so a bare "Default" line would throw
-                    // IndexOutOfRangeException.
-                    configPath1 = line.Split('=');
-                    if (configPath1[0] == "Default")
+                    while ((line = file.ReadLine()) != null)
                     {
-                        if (kindOfPath.Equals("DBF") || kindOfPath.Equals("dbf") || kindOfPath.Equals("Dbf"))
+                        // A line without '=' gives a one-element array. It is only indexed at [1]
+                        // after the key matched "Default", so a bare "Default" line would throw
+                        // IndexOutOfRangeException.
+                        configPath1 = line.Split('=');
+                        if (configPath1[0] == "Default")
                         {
-                            path = configPath1[1] + "\\dbf\\";
+                            if (kindOfPath.Equals("DBF") || kindOfPath.Equals("dbf") || kindOfPath.Equals("Dbf"))
+                            {
+                                path = configPath1[1] + "\\dbf\\";
+                            }
+                            else if (kindOfPath.Equals("LOG") || kindOfPath.Equals("log") || kindOfPath.Equals("Log"))
+                            {
+                                path = configPath1[1] + "\\ifc\\internet\\spider\\";
+                            }
                         }
-                        else if (kindOfPath.Equals("LOG") || kindOfPath.Equals("log") || kindOfPath.Equals("Log"))
-                        {
-                            path = configPath1[1] + "\\ifc\\internet\\spider\\";
-                        }
+                        lineCount++;
                     }
-                    lineCount++;
+                    file.Close();
                 }
-                file.Close();
             }
             else
             {
