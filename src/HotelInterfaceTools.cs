@@ -51,8 +51,7 @@ namespace Spider
             if (File.Exists(logFile))
             {
                 string lastLine = File.ReadLines(logFile).Last();
-                string[] lastLog = null;
-                lastLog = lastLine.Split(',');
+                string[] lastLog = lastLine.Split(',');
                 if (lastLog[1].Trim().Equals(status) & lastLog[2].Trim().Equals(message))
                 {
                     string[] logFileString = File.ReadAllLines(logFile);
@@ -77,8 +76,7 @@ namespace Spider
                 string prevLine = logFileString[logFileString.Length - 2];
                 if (prevLine.Contains(","))
                 {
-                    string[] prevLog = null;
-                    prevLog = prevLine.Split(',');
+                    string[] prevLog = prevLine.Split(',');
                     if (prevLog.Length > 2)
                     {
                         if (prevLog[statusColumn].Trim().Equals(status) & prevLog[messageColumn].Trim().Equals(message)) return true;
@@ -203,8 +201,7 @@ namespace Spider
         /// </summary>
         public static string SendRQandGetRS(string soap, string uri)
         {
-            HttpWebRequest http;
-            http = (HttpWebRequest)WebRequest.Create(uri);
+            HttpWebRequest http = (HttpWebRequest)WebRequest.Create(uri);
             http.ContentType = "application/soap+xml;";
             http.Method = "POST";
             
@@ -1419,10 +1416,8 @@ namespace Spider
         /// </summary>
         public static string getPath(string configPath, string kindOfPath)
         {
-            int lineCount = 0;
             // Config-Datei Lesen und Pfade ermitteln
             String path = null;
-            String[] configPath1 = null;
             string line = null;
 
             string pathToConfigFPW = configPath + "CONFIG.FPW";
@@ -1438,7 +1433,7 @@ namespace Spider
                         // A line without '=' gives a one-element array. It is only indexed at [1]
                         // after the key matched "Default", so a bare "Default" line would throw
                         // IndexOutOfRangeException.
-                        configPath1 = line.Split('=');
+                        String[] configPath1 = line.Split('=');
                         if (configPath1[0] == "Default")
                         {
                             if (kindOfPath.Equals("DBF") || kindOfPath.Equals("dbf") || kindOfPath.Equals("Dbf"))
@@ -1450,7 +1445,6 @@ namespace Spider
                                 path = configPath1[1] + "\\ifc\\internet\\spider\\";
                             }
                         }
-                        lineCount++;
                     }
                     file.Close();
                 }
@@ -1483,13 +1477,12 @@ namespace Spider
         {
             // Read first line of the file as string
             string columns = "";
-            string[] csvColumns = null;
 
             if (File.Exists(fileName))
             {
                 string firstLine = File.ReadLines(fileName).First();
                 // Get all tokens in first line (can include leadling/trailing empties)
-                csvColumns = firstLine.Split(',');
+                string[] csvColumns = firstLine.Split(',');
                 foreach (var s in csvColumns) columns += s + " char(30), ";
                 columns = columns.Remove(columns.Length - 2);
             }
@@ -1658,8 +1651,7 @@ namespace Spider
         public static void ReceiveReservations()
         {
             string path = getPath(HotSpiderSettings.localPath, "LOG");
-            string xmlRS = null;
-            xmlRS = SendRQandGetRS(SpiderRQ.Reservation(), HotSpiderSettings.url + "OTA_HotelResNotif.php");
+            string xmlRS = SendRQandGetRS(SpiderRQ.Reservation(), HotSpiderSettings.url + "OTA_HotelResNotif.php");
             WriteLog(xmlRS, "Reservierungen abfragen.");
             if (RSSuccess(xmlRS).Equals("Success") && NewReservationReceived(xmlRS))
             {
@@ -1751,8 +1743,8 @@ namespace Spider
             {
                 DateTime dt = DateTime.Now;
 
-                short year = short.Parse(dt.Year.ToString());
-                short month = short.Parse(dt.Month.ToString());
+                int year = dt.Year;
+                int month = dt.Month;
 
                 // January rolls back to December of the previous year.
                 if (month != 1)
@@ -1770,7 +1762,7 @@ namespace Spider
                 if (!Directory.Exists(path3)) Directory.CreateDirectory(path3);
                 string fileName2 = path3 + fileName + "_" + year + "-" + month + ".Log";
 
-                if (dt.Day.ToString().Equals("1") && !File.Exists(fileName2))
+                if (dt.Day == 1 && !File.Exists(fileName2))
                 {
                     File.Copy(path + fileName + ".Log", fileName2);
                     File.Delete(path + fileName + ".Log");
@@ -1787,7 +1779,7 @@ namespace Spider
         {
             try
             {
-                System.Net.IPHostEntry Host = Dns.GetHostEntry(checkSite);
+                Dns.GetHostEntry(checkSite);
                 return true;
             }
             catch
