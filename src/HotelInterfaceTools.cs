@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.Data;
 using System.Data.OleDb;
 using System.Diagnostics;
@@ -338,8 +337,8 @@ namespace Spider
                     CloseApplication();
                     return;
                 }
-                using (System.Data.OleDb.OleDbConnection conn = new OleDbConnection(connection))
-                using (System.Data.OleDb.OleDbCommand insertData = conn.CreateCommand())
+                using (OleDbConnection conn = new OleDbConnection(connection))
+                using (OleDbCommand insertData = conn.CreateCommand())
                 {
                     try
                     {
@@ -416,8 +415,8 @@ namespace Spider
                 CloseApplication();
                 return;
             }
-            using (System.Data.OleDb.OleDbConnection conn = new OleDbConnection(connection))
-            using (System.Data.OleDb.OleDbCommand insertStructure = conn.CreateCommand())
+            using (OleDbConnection conn = new OleDbConnection(connection))
+            using (OleDbCommand insertStructure = conn.CreateCommand())
             {
                 try
                 {
@@ -448,16 +447,16 @@ namespace Spider
         /// </summary>
         public static string ParseRoomsXML(string xmlString)
         {
-            StringBuilder xmlChanged = new System.Text.StringBuilder();
+            StringBuilder xmlChanged = new StringBuilder();
 
-            using (XmlReader reader = System.Xml.XmlReader.Create(new System.IO.StringReader(xmlString)))
+            using (XmlReader reader = XmlReader.Create(new StringReader(xmlString)))
             {
-                XmlWriterSettings settings = new System.Xml.XmlWriterSettings();
+                XmlWriterSettings settings = new XmlWriterSettings();
 
                 settings.Indent = true;
                 settings.OmitXmlDeclaration = true;
 
-                using (System.Xml.XmlWriter writer = System.Xml.XmlWriter.Create(xmlChanged, settings))
+                using (XmlWriter writer = XmlWriter.Create(xmlChanged, settings))
                 {
                     try
                     {
@@ -547,7 +546,7 @@ namespace Spider
         /// </summary>
         public static string ParseRatePlanXML(string xmlString)
         {
-            StringBuilder xmlChanged = new System.Text.StringBuilder();
+            StringBuilder xmlChanged = new StringBuilder();
 
             bool textHL = false;
             bool rateHL = false;
@@ -567,14 +566,14 @@ namespace Spider
             string priceShiftText = "";
             string rateText = "";
 
-            using (System.Xml.XmlReader reader = System.Xml.XmlReader.Create(new System.IO.StringReader(xmlString)))
+            using (XmlReader reader = XmlReader.Create(new StringReader(xmlString)))
             {
-                System.Xml.XmlWriterSettings settings = new System.Xml.XmlWriterSettings();
+                XmlWriterSettings settings = new XmlWriterSettings();
 
                 settings.Indent = true;
                 settings.OmitXmlDeclaration = true;
 
-                using (System.Xml.XmlWriter writer = System.Xml.XmlWriter.Create(xmlChanged, settings))
+                using (XmlWriter writer = XmlWriter.Create(xmlChanged, settings))
                 {
                     try
                     {
@@ -755,7 +754,7 @@ namespace Spider
         /// </summary>
         public static string ParseReservationXML(string xmlString)
         {
-            StringBuilder xmlChanged = new System.Text.StringBuilder();
+            StringBuilder xmlChanged = new StringBuilder();
             byte iP = 0;
             byte iPers = 0;
             byte rS = 0;
@@ -1426,7 +1425,7 @@ namespace Spider
             // when this returns, so callers run on until the message loop exits.
             if (File.Exists(pathToConfigFPW))
             {
-                using (System.IO.StreamReader file = new System.IO.StreamReader(pathToConfigFPW))
+                using (StreamReader file = new StreamReader(pathToConfigFPW))
                 {
                     while ((line = file.ReadLine()) != null)
                     {
@@ -1615,7 +1614,7 @@ namespace Spider
                 File.WriteAllBytes(inventories, wholeFile);
                 string xmlRS = SendRQandGetRS(xmlRQ, HotSpiderSettings.url + "OTA_HotelInvCountNotif.php");
                 WriteLog(xmlRS, "Verfügbarkeiten senden.");
-                System.IO.File.Delete(inventories);
+                File.Delete(inventories);
             }
         }
 
@@ -1628,7 +1627,7 @@ namespace Spider
                 WriteLog(xmlRS, "Zimmer abfragen.");
                 if (RSSuccess(xmlRS).Equals("Success"))
                 {
-                    System.IO.File.WriteAllText(HotSpiderSettings.ifcPath + "ZimmerInfo.xml", ParseRoomsXML(MakeXmlValid(xmlRS)));
+                    File.WriteAllText(HotSpiderSettings.ifcPath + "ZimmerInfo.xml", ParseRoomsXML(MakeXmlValid(xmlRS)));
                 }
             }
         }
@@ -1642,7 +1641,7 @@ namespace Spider
                 WriteLog(xmlRS, "Preispläne abfragen.");
                 if (RSSuccess(xmlRS).Equals("Success"))
                 {
-                    System.IO.File.WriteAllText(HotSpiderSettings.ifcPath + "RatePlans.xml", ParseRatePlanXML(MakeXmlValid(xmlRS)));
+                    File.WriteAllText(HotSpiderSettings.ifcPath + "RatePlans.xml", ParseRatePlanXML(MakeXmlValid(xmlRS)));
                 }
             }
         }
@@ -1658,16 +1657,16 @@ namespace Spider
                 // The reply is the concatenation of the outer XML of top-level nodes. Wrapping it
                 // in one root makes it parseable as a single document.
                 xmlRS = MakeXmlValid(xmlRS);
-                System.IO.File.WriteAllText(HotSpiderSettings.ifcPath + "Reservations.xml", ParseReservationXML(xmlRS));
+                File.WriteAllText(HotSpiderSettings.ifcPath + "Reservations.xml", ParseReservationXML(xmlRS));
                 // Once reserv_S.csv exists, only the new data lines are appended, so the file
                 // keeps one header. The data is built in reserv_B.csv under ifcPath and its header
                 // is dropped first.
                 if (File.Exists(path + "reserv_S.csv"))
                 { 
-                GenerateCsvFromXml(System.IO.File.ReadAllText(HotSpiderSettings.ifcPath + "Reservations.xml"), HotSpiderSettings.ifcPath + "reserv_B.csv", false);
-                IEnumerable<string> secondFetch = System.IO.File.ReadAllLines(HotSpiderSettings.ifcPath + "reserv_B.csv").Skip(1);
-                System.IO.File.WriteAllLines(HotSpiderSettings.ifcPath + "reserv_B.csv", secondFetch);
-                string textToWrite = System.IO.File.ReadAllText(HotSpiderSettings.ifcPath + "reserv_B.csv").TrimEnd();
+                GenerateCsvFromXml(File.ReadAllText(HotSpiderSettings.ifcPath + "Reservations.xml"), HotSpiderSettings.ifcPath + "reserv_B.csv", false);
+                IEnumerable<string> secondFetch = File.ReadAllLines(HotSpiderSettings.ifcPath + "reserv_B.csv").Skip(1);
+                File.WriteAllLines(HotSpiderSettings.ifcPath + "reserv_B.csv", secondFetch);
+                string textToWrite = File.ReadAllText(HotSpiderSettings.ifcPath + "reserv_B.csv").TrimEnd();
                 WriteDataLog(textToWrite, "Reservations");
                 WriteLog("Es sind folgende Reservierungen eingetroffen:" + Environment.NewLine + textToWrite);
                 WriteLog("Eingetroffene Reservierungen wurden bearbeitet.");
@@ -1675,20 +1674,20 @@ namespace Spider
                 {
                     wFile2.WriteLine(textToWrite);
                 }
-                System.IO.File.Delete(HotSpiderSettings.ifcPath + "reserv_B.csv");
+                File.Delete(HotSpiderSettings.ifcPath + "reserv_B.csv");
                 }
                 else
                 {
                 // On the first run the CSV with its header becomes reserv_S.csv itself. The
                 // header-less copy is only used for logging.
-                GenerateCsvFromXml(System.IO.File.ReadAllText(HotSpiderSettings.ifcPath + "Reservations.xml"), path + "reserv_S.csv", false);
-                IEnumerable<string> secondFetch = System.IO.File.ReadAllLines(path + "reserv_S.csv").Skip(1);
-                System.IO.File.WriteAllLines(HotSpiderSettings.ifcPath + "reserv_B.csv", secondFetch);
-                string textToWrite = System.IO.File.ReadAllText(HotSpiderSettings.ifcPath + "reserv_B.csv").TrimEnd();
+                GenerateCsvFromXml(File.ReadAllText(HotSpiderSettings.ifcPath + "Reservations.xml"), path + "reserv_S.csv", false);
+                IEnumerable<string> secondFetch = File.ReadAllLines(path + "reserv_S.csv").Skip(1);
+                File.WriteAllLines(HotSpiderSettings.ifcPath + "reserv_B.csv", secondFetch);
+                string textToWrite = File.ReadAllText(HotSpiderSettings.ifcPath + "reserv_B.csv").TrimEnd();
                 WriteDataLog(textToWrite, "Reservations");
                 WriteLog("Es sind folgende Reservierungen eingetroffen:" + Environment.NewLine + textToWrite); 
                 WriteLog("Eingetroffene Reservierungen wurden bearbeitet.");
-                    System.IO.File.Delete(HotSpiderSettings.ifcPath + "reserv_B.csv");
+                    File.Delete(HotSpiderSettings.ifcPath + "reserv_B.csv");
                 } 
                 DataSet newReservations = new DataSet();
                 // The DataSet reads the same flattened XML, so its first table's columns follow

@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Windows.Forms;
-using System.Data.OleDb;
 
 namespace Spider
 {
