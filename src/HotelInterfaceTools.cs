@@ -775,7 +775,6 @@ namespace Spider
             bool roomStayHL = false;
             bool resGlbInfo = false;
             bool resIDHL = false;
-            bool profilesHL = false;
 
             bool firstNameHL = false;
             bool secondNameHL = false;
