@@ -249,14 +249,14 @@ namespace Spider
         {
             try
             {
-                using (StreamWriter wFile2 = File.AppendText(getPath(HotSpiderSettings.localPath, "LOG") + "spider.Log"))
+                using (StreamWriter wFile = File.AppendText(getPath(HotSpiderSettings.localPath, "LOG") + "spider.Log"))
                 {
-                    wFile2.WriteLine(DateTime.Now + ", " + msg);
+                    wFile.WriteLine(DateTime.Now + ", " + msg);
                 }
             }
-            catch (IOException e2)
+            catch (IOException err)
             {
-                MessageBox.Show("Fehler beim Schreiben in die spider.Log. Bitte wenden sie sich an den Support. RuntimeError: " + e2, "LorvaZa Hotel-Spider - Reservierungen");
+                MessageBox.Show("Fehler beim Schreiben in die spider.Log. Bitte wenden sie sich an den Support. RuntimeError: " + err, "LorvaZa Hotel-Spider - Reservierungen");
                 CloseApplication();
             }
         }
@@ -1317,7 +1317,7 @@ namespace Spider
                                 // tag.
                                 if (reader.Name == "HotelReservation")
                                 {
-                                    writer.WriteEndElement(); // shutting down the main element
+                                    writer.WriteEndElement();
                                 }
                                 // When RoomStays closes, the stay slots after the last real one,
                                 // up to roomsRes, get a full set of empty room columns, each with
@@ -1431,16 +1431,16 @@ namespace Spider
                         // A line without '=' gives a one-element array. It is only indexed at [1]
                         // after the key matched "Default", so a bare "Default" line would throw
                         // IndexOutOfRangeException.
-                        String[] configPath1 = line.Split('=');
-                        if (configPath1[0] == "Default")
+                        String[] keyValue = line.Split('=');
+                        if (keyValue[0] == "Default")
                         {
                             if (kindOfPath.Equals("DBF") || kindOfPath.Equals("dbf") || kindOfPath.Equals("Dbf"))
                             {
-                                path = configPath1[1] + "\\dbf\\";
+                                path = keyValue[1] + "\\dbf\\";
                             }
                             else if (kindOfPath.Equals("LOG") || kindOfPath.Equals("log") || kindOfPath.Equals("Log"))
                             {
-                                path = configPath1[1] + "\\ifc\\internet\\spider\\";
+                                path = keyValue[1] + "\\ifc\\internet\\spider\\";
                             }
                         }
                     }
@@ -1459,7 +1459,7 @@ namespace Spider
         /// Die erste Zeile der Datei löschen
         /// </summary>
         /// <param name="path"></param>
-        public static void prepaireXMLforString(string path)
+        public static void prepareXMLforString(string path)
         {
             // Rewrites the whole file without its first line. An empty file stays empty.
             string[] logFileString = File.ReadAllLines(path);
@@ -1504,25 +1504,25 @@ namespace Spider
             DateTime dt = DateTime.Now;
 
             if (!Directory.Exists(path)) Directory.CreateDirectory(path);
-            string path3 = path + fileName + "_" + dt.Year + "\\";
-            if (!Directory.Exists(path3)) Directory.CreateDirectory(path3);
-            string fileName2 = fileName + "_" + dt.Year + "-" + dt.Month;
+            string yearFolder = path + fileName + "_" + dt.Year + "\\";
+            if (!Directory.Exists(yearFolder)) Directory.CreateDirectory(yearFolder);
+            string monthFile = fileName + "_" + dt.Year + "-" + dt.Month;
 
-            if (!File.Exists(path3 + fileName2 + ".csv"))
+            if (!File.Exists(yearFolder + monthFile + ".csv"))
             {
                 csvString = File.ReadLines(getPath(HotSpiderSettings.localPath, "LOG") + "reserv_S.csv").First() + Environment.NewLine + csvString;
             }
 
             try
             {
-                using (StreamWriter wFile2 = File.AppendText(path3 + fileName2 + ".csv"))
+                using (StreamWriter wFile = File.AppendText(yearFolder + monthFile + ".csv"))
                 {
-                    wFile2.WriteLine(csvString);
+                    wFile.WriteLine(csvString);
                 }
             }
-            catch (IOException e2)
+            catch (IOException err)
             {
-                WriteLog("RuntimeError: " + e2);
+                WriteLog("RuntimeError: " + err);
                 MessageBox.Show("Ein Problem beim Schreiben in eine Daten-Log-Datei ist aufgetreten. Bitte wenden sie sich an den Support.", "Hotel-Spider - Fehlermeldung!");
                 CloseApplication();
             }
@@ -1539,7 +1539,7 @@ namespace Spider
         {
             
                 var doc = XDocument.Parse(xmlString);
-                List<int> columeLength = new List<int>();
+                List<int> columnLength = new List<int>();
 
                 char delimiter = isTabDelimited ? '\t' : ',';
 
@@ -1547,27 +1547,27 @@ namespace Spider
                     (from e in doc.Root.Elements().First().Elements()
                      select e.Name.LocalName).ToList();
 
-                List<List<string>> Rows = (from e in doc.Root.Elements()
+                List<List<string>> rows = (from e in doc.Root.Elements()
                                            select
                                                (from s in e.Elements()
                                                 select s.Value).ToList()).ToList();
 
-                Rows.Insert(0, allColumns);
-                int rows, i;
+                rows.Insert(0, allColumns);
+                int tabStops, remainder;
                 if (isTabDelimited)
                 {
                     for (int k = 0; k < allColumns.Count; k++)
                     {
                         // vl[k] throws when a later row has fewer elements than the header row.
-                        int maxColumnLength = Rows.Select(vl => vl[k].Length).Max();
-                        rows = Math.DivRem(maxColumnLength, 8, out i);
-                        columeLength.Add(rows);
+                        int maxColumnLength = rows.Select(vl => vl[k].Length).Max();
+                        tabStops = Math.DivRem(maxColumnLength, 8, out remainder);
+                        columnLength.Add(tabStops);
                     }
                 }
                 using (var fs = new FileStream(resultFileName, FileMode.Create))
                 using (var sw = new StreamWriter(fs))
                 {
-                    foreach (List<string> values in Rows)
+                    foreach (List<string> values in rows)
                     {
                         string line = string.Empty;
                         for (int k = 0; k < values.Count; k++)
@@ -1580,9 +1580,9 @@ namespace Spider
                             {
                                 if (isTabDelimited)
                                 {
-                                    int quotient = Math.DivRem(value.Length, 8, out i);
-                                    int how = columeLength[k] - quotient + 1;
-                                    for (int ij = 0; ij < how; ij++)
+                                    int quotient = Math.DivRem(value.Length, 8, out remainder);
+                                    int tabs = columnLength[k] - quotient + 1;
+                                    for (int ij = 0; ij < tabs; ij++)
                                     {
                                         line += delimiter;
                                     }
@@ -1608,7 +1608,7 @@ namespace Spider
                 // request. The file is put back whole before the post, so a cycle that can't reach
                 // the channel leaves it for the next one, and it is deleted once sent.
                 byte[] wholeFile = File.ReadAllBytes(inventories);
-                prepaireXMLforString(inventories);
+                prepareXMLforString(inventories);
                 string xmlRQ = SpiderRQ.HotelInvCountNotifRQString(inventories);
                 File.WriteAllBytes(inventories, wholeFile);
                 string xmlRS = SendRQandGetRS(xmlRQ, HotSpiderSettings.url + "OTA_HotelInvCountNotif.php");
@@ -1663,15 +1663,15 @@ namespace Spider
                 if (File.Exists(path + "reserv_S.csv"))
                 { 
                 GenerateCsvFromXml(File.ReadAllText(HotSpiderSettings.ifcPath + "Reservations.xml"), HotSpiderSettings.ifcPath + "reserv_B.csv", false);
-                IEnumerable<string> secondFetch = File.ReadAllLines(HotSpiderSettings.ifcPath + "reserv_B.csv").Skip(1);
-                File.WriteAllLines(HotSpiderSettings.ifcPath + "reserv_B.csv", secondFetch);
+                IEnumerable<string> dataLines = File.ReadAllLines(HotSpiderSettings.ifcPath + "reserv_B.csv").Skip(1);
+                File.WriteAllLines(HotSpiderSettings.ifcPath + "reserv_B.csv", dataLines);
                 string textToWrite = File.ReadAllText(HotSpiderSettings.ifcPath + "reserv_B.csv").TrimEnd();
                 WriteDataLog(textToWrite, "Reservations");
                 WriteLog("Es sind folgende Reservierungen eingetroffen:" + Environment.NewLine + textToWrite);
                 WriteLog("Eingetroffene Reservierungen wurden bearbeitet.");
-                using (StreamWriter wFile2 = File.AppendText(path + "reserv_S.csv"))
+                using (StreamWriter wFile = File.AppendText(path + "reserv_S.csv"))
                 {
-                    wFile2.WriteLine(textToWrite);
+                    wFile.WriteLine(textToWrite);
                 }
                 File.Delete(HotSpiderSettings.ifcPath + "reserv_B.csv");
                 }
@@ -1680,8 +1680,8 @@ namespace Spider
                 // On the first run the CSV with its header becomes reserv_S.csv itself. The
                 // header-less copy is only used for logging.
                 GenerateCsvFromXml(File.ReadAllText(HotSpiderSettings.ifcPath + "Reservations.xml"), path + "reserv_S.csv", false);
-                IEnumerable<string> secondFetch = File.ReadAllLines(path + "reserv_S.csv").Skip(1);
-                File.WriteAllLines(HotSpiderSettings.ifcPath + "reserv_B.csv", secondFetch);
+                IEnumerable<string> dataLines = File.ReadAllLines(path + "reserv_S.csv").Skip(1);
+                File.WriteAllLines(HotSpiderSettings.ifcPath + "reserv_B.csv", dataLines);
                 string textToWrite = File.ReadAllText(HotSpiderSettings.ifcPath + "reserv_B.csv").TrimEnd();
                 WriteDataLog(textToWrite, "Reservations");
                 WriteLog("Es sind folgende Reservierungen eingetroffen:" + Environment.NewLine + textToWrite); 
@@ -1756,13 +1756,13 @@ namespace Spider
                 }
 
                 if (!Directory.Exists(path + "log\\")) Directory.CreateDirectory(path + "log\\");
-                string path3 = path + "log\\" + fileName + "_" + year + "\\";
-                if (!Directory.Exists(path3)) Directory.CreateDirectory(path3);
-                string fileName2 = path3 + fileName + "_" + year + "-" + month + ".Log";
+                string yearFolder = path + "log\\" + fileName + "_" + year + "\\";
+                if (!Directory.Exists(yearFolder)) Directory.CreateDirectory(yearFolder);
+                string lastMonthLog = yearFolder + fileName + "_" + year + "-" + month + ".Log";
 
-                if (dt.Day == 1 && !File.Exists(fileName2))
+                if (dt.Day == 1 && !File.Exists(lastMonthLog))
                 {
-                    File.Copy(path + fileName + ".Log", fileName2);
+                    File.Copy(path + fileName + ".Log", lastMonthLog);
                     File.Delete(path + fileName + ".Log");
                 }
             }
