@@ -1444,7 +1444,6 @@ namespace Spider
                             }
                         }
                     }
-                    file.Close();
                 }
             }
             else
